@@ -126,10 +126,10 @@ public class DailyBonusLobbyLogic : MonoBehaviour
                         }
 
             // Grant the win points on collect if the balance was low before collecting
-            if (user.Credits - collected.Count < user.Level.LowBalanceThreshold0)
+            if (user.Credits - collected.Count - dailyBonus < user.Level.LowBalanceThreshold0)
             {
-                // Credits here already include the VIP extra, so the low-balance test uses the
-                // balance minus the collected amount plus that extra.
+                // Credits here already include the VIP extra, so the low-balance test takes off
+                // both the collected amount and that extra.
                 user.GrantWinPoints(user.Level.WinPointsOnCollect);
             }
 
@@ -191,9 +191,7 @@ public class DailyBonusLobbyLogic : MonoBehaviour
             // Show the remaining time on the collect button
             WatchButton.gameObject.SetActive(false);
             CollectButton.gameObject.SetActive(true);
-            // Only minutes and seconds are formatted; hours are passed but not shown, so durations
-            // of an hour or more wrap the display.
-            CollectButton.GetComponentInChildren<tk2dTextMesh>().text = String.Format("{1:00}:{2:00}", remaining.Hours, remaining.Minutes, remaining.Seconds);
+            CollectButton.GetComponentInChildren<tk2dTextMesh>().text = String.Format("{0:00}:{1:00}:{2:00}", remaining.Hours, remaining.Minutes, remaining.Seconds);
             CollectButton.GetComponentInChildren<tk2dTextMesh>().Commit();
 
             // Ticks once a second, enough for a seconds display without per-frame work.

@@ -103,7 +103,7 @@ public class HighRollerLobbyLogic : MonoBehaviour
                 }
                 else
                 {
-                        string message = string.Format(GameStrings.HighRollerRequirementText, Util.CreditFormat(highRoller.CreditAmount));
+                        string message = string.Format(GameStrings.HighRollerRequirementText, Util.CreditFormat(highRoller.CreditAmount, false, false, Util.DecimalFormat.NoDecimals));
                         this.UI.ShowGenericTextDialog(message, null, null, true, true, false);
                 }
         }
@@ -142,6 +142,6 @@ public class HighRollerLobbyLogic : MonoBehaviour
                 this.TransitioningToHighRoller = false;
 
                 HighRollerConfig highRoller = UserManager.Instance.User.LastBundleConfig.HighRollerConfigs.FirstOrDefault();
-                this.Lobby.TransitionToSlot(highRoller.Id, "Local", null);
+                this.Lobby.TransitionToSlot(highRoller.Id, "Local", null, UserManager.Instance.User.LastBundleConfig.Bundles.Where(b => b.Name == highRoller.Id).Select(b => b.Level).FirstOrDefault());
         }
 }

@@ -256,7 +256,7 @@ public abstract class LobbyBaseBehaviour : MonoBehaviour
         }
         else
         {
-            LoadSlot(name, type, level, (card as LobbyCard).IsFeaturedMachine);
+            LoadSlot(name, type, level, card != null && (card as LobbyCard).IsFeaturedMachine);
         }
     }
 

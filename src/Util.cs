@@ -28,13 +28,13 @@ internal class Util
 
     /// <summary>
     /// Classic dynamic-programming edit distance, costing O(len(a)*len(b)) in time and memory. If
-    /// either string is null or empty it returns 0, not the other string's length.
+    /// either string is null or empty it returns the other string's length.
     /// </summary>
     public static int CalcLevenshteinDistance(string a, string b)
     {
         if (string.IsNullOrEmpty(a) || string.IsNullOrEmpty(b))
         {
-            return 0;
+            return (a ?? string.Empty).Length + (b ?? string.Empty).Length;
         }
 
         int lengthA = a.Length;
@@ -748,9 +748,8 @@ internal class Util
         while (layoutEnumerator.MoveNext())
         {
             var layoutConfig = layoutEnumerator.Current;
-            // Matching uses Contains, not equality, so an item whose name has machineName as a
-            // substring also matches. The first matching layout wins.
-            var match = layoutConfig.LobbyItems.FirstOrDefault(m => m.Name.Contains(machineName));
+            // The first layout with an item of exactly this name wins.
+            var match = layoutConfig.LobbyItems.FirstOrDefault(m => m.Name == machineName);
             if (match != null)
             {
                 return match.Size;

@@ -1,0 +1,7 @@
+namespace Engine
+{
+    public class Bet
+    {
+        public double Amount;
+    }
+}

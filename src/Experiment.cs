@@ -1,0 +1,8 @@
+namespace Engine
+{
+    public class Experiment
+    {
+        public string Name;
+        public int Value;
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The lobby is showing.
+/// </summary>
+public class LobbyGameState : GameState
+{
+}

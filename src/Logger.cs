@@ -1,0 +1,7 @@
+namespace Engine
+{
+    public static class Logger
+    {
+        public enum LogLevel { Info, Warning, Error }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Engine
+{
+    public class Resource
+    {
+        public string Name;
+        public double Count;
+    }
+}

@@ -1,0 +1,8 @@
+namespace Engine.SlotMachine
+{
+    public class SlotMachine
+    {
+        // The "ManagedUpDown" experiment's values.
+        public enum ManagedMode { Off, New, Variable }
+    }
+}

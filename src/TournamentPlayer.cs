@@ -1,0 +1,7 @@
+namespace Tournaments
+{
+    public class TournamentPlayer
+    {
+        public string FacebookId;
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// What a trigger passes along when it fires.
+/// </summary>
+public class TriggerParams
+{
+}
