@@ -7,7 +7,7 @@ public static class PlatformConstants
     public static string GAME_VERSION;
     public static Engine.Platform HOST_PLATFORM;
 
-    private static readonly Dictionary<string, object> config;
+    internal static readonly Dictionary<string, object> config;
 
     static PlatformConstants()
     {
