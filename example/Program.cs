@@ -159,6 +159,7 @@ public static class Program
     static LobbyCard Card(string name, GameObject parent)
     {
         tk2dUIItem item = Button(name, parent);
+        item.gameObject.AddComponent<tk2dTextMesh>(); // the card's download progress
         return item.gameObject.AddComponent<LobbyCard>();
     }
 
@@ -182,7 +183,7 @@ public static class Program
             Console.WriteLine("Queued: " + ui.DialogManager.GetQueuedDialogs().Count);
         }
         Console.WriteLine("Cards: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<LobbyCard>().Where(c => c.Bundle != null).Select(c => c.name)));
-        foreach (tk2dTextMesh text in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>())
+        foreach (tk2dTextMesh text in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>().Where(t => !string.IsNullOrEmpty(t.text)))
             Console.WriteLine("Text " + text.name + ": " + text.text);
     }
 

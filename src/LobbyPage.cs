@@ -46,6 +46,7 @@ public class LobbyPage : MonoBehaviour
             go.transform.parent = transform;
             go.AddComponent<tk2dUIItem>();
             go.AddComponent<tk2dSlicedSprite>();
+            go.AddComponent<tk2dTextMesh>(); // the card's download progress
             var card = go.AddComponent<LobbyCard>();
             card.Populate(bundle, item, item.Name == featured, LobbyCard.CardState.Normal);
             machineCards.Add(go);

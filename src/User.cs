@@ -34,6 +34,8 @@ namespace Engine
         public Dictionary<string, int> Experiments = new Dictionary<string, int>();
         // Set by UserManager.SetExperimentOverrideAdmin; they win over Experiments.
         public Dictionary<string, int> ExperimentOverrides = new Dictionary<string, int>();
+        // The lobby showing this session; -1 while a new user is in the first one (not saved).
+        [XmlIgnore]
         public int CurrentLobby;
         public bool LobbyPositionSaved;
         public double LastLobbyPosition;

@@ -20,6 +20,17 @@ public abstract class LobbyTest : IDisposable
     protected readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
     protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "lobbytest-" + Guid.NewGuid().ToString("N"));
     readonly HttpListener server = new HttpListener();
+    readonly Dictionary<string, object> replacedConfig = new Dictionary<string, object>();
+
+    /// <summary>Enough of a PNG for Texture2D.LoadImage.</summary>
+    protected static readonly byte[] Png = { 0x89, (byte)'P', (byte)'N', (byte)'G' };
+
+    /// <summary>A bundle config newer than the app's: Lucky7 and a Remote machine whose card is downloaded.</summary>
+    protected const string NewBundles = """
+        {"ConfigVersion": 2, "BundleVariants": [[{"Name": "Lucky7", "LoadType": "Local", "ViewType": "ThreeReel"},
+          {"Name": "RemoteMachine", "LoadType": "Remote", "ViewType": "FiveReel"}]],
+          "LobbyLayoutVariants": [[{"LobbyItems": [{"Name": "Lucky7"}, {"Name": "RemoteMachine"}]}]]}
+        """;
 
     protected LobbyTest()
     {
@@ -71,10 +82,24 @@ public abstract class LobbyTest : IDisposable
 
     protected void Serve(string path, string text)
     {
+        Serve(path, System.Text.Encoding.UTF8.GetBytes(text));
+    }
+
+    protected void Serve(string path, byte[] body)
+    {
         lock (Files)
         {
-            Files[path] = System.Text.Encoding.UTF8.GetBytes(text);
+            Files[path] = body;
         }
+    }
+
+    /// <summary>Replaces a section of PlatformConfig.json (JSON text) until the test ends.</summary>
+    protected void SetPlatformConfig(string section, string json)
+    {
+        object old;
+        if (!replacedConfig.ContainsKey(section))
+            replacedConfig[section] = PlatformConstants.config.TryGetValue(section, out old) ? old : null;
+        PlatformConstants.config[section] = MiniJSON.Json.Deserialize(json);
     }
 
     /// <summary>Loads the saved (or a new) user, lets the test change it, and saves it for the next start.</summary>
@@ -84,6 +109,18 @@ public abstract class LobbyTest : IDisposable
         change(UserManager.Instance.User);
         UserManager.Instance.Save(true);
         return UserManager.Instance.User;
+    }
+
+    /// <summary>A saved user who got today's streak bonus and saw the login prompt this session: no dialog opens at start.</summary>
+    protected Engine.User SaveReturningUser(Action<Engine.User> change = null)
+    {
+        FacebookLobbyLogic.shownOnce = true;
+        return SaveUser(u =>
+        {
+            u.CurrentLobby = 1;
+            u.SetDate("ConsecutiveDailyBonusLocal", DateTime.Now);
+            change?.Invoke(u);
+        });
     }
 
     /// <summary>Starts the program as the host does: the pre-lobby scene, then frames.</summary>
@@ -114,6 +151,13 @@ public abstract class LobbyTest : IDisposable
     public void Dispose()
     {
         PlayerLoop.Reset();
+        foreach (var section in replacedConfig)
+        {
+            if (section.Value == null)
+                PlatformConstants.config.Remove(section.Key);
+            else
+                PlatformConstants.config[section.Key] = section.Value;
+        }
         server.Stop();
         server.Close();
         try { Directory.Delete(DataPath, true); } catch (IOException) { }
