@@ -158,4 +158,12 @@ public class UtilTests : LobbyTest
         var method = typeof(Util).GetMethod("GetMachineCardSizeForBundle", BindingFlags.NonPublic | BindingFlags.Static);
         Assert.Equal(size, method.Invoke(null, new object[] { machine, config }));
     }
+
+    [ReadOnlyInEditor] public int Marked;
+
+    [Fact]
+    public void ReadOnlyInEditorMarksAFieldForTheInspector()
+    {
+        Assert.IsAssignableFrom<UnityEngine.PropertyAttribute>(typeof(UtilTests).GetField("Marked").GetCustomAttribute<ReadOnlyInEditor>());
+    }
 }
