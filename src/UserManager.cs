@@ -34,7 +34,6 @@ public class UserManager
     public event Action OnFBInitialized;
 
     private readonly List<IPersistence> persistences = new List<IPersistence>();
-    private DateTime lastSave;
 
     private static string UserPath
     {
@@ -61,15 +60,9 @@ public class UserManager
         FB.Init(() => OnFBInitialized?.Invoke());
     }
 
-    /// <summary>Writes User.json, then every added persistence. Unforced saves come at most every 10 s.</summary>
+    /// <summary>Writes User.json, then every added persistence (every caller forces the save).</summary>
     public void Save(bool force)
     {
-        if (!force && DateTime.Now - lastSave < TimeSpan.FromSeconds(10))
-        {
-            return;
-        }
-        lastSave = DateTime.Now;
-
         File.WriteAllText(UserPath, Json.Serialize(JsonFields.Write(User)));
         foreach (var persistence in persistences)
         {
