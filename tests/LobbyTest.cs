@@ -117,7 +117,6 @@ public abstract class LobbyTest : IDisposable
         FacebookLobbyLogic.shownOnce = true;
         return SaveUser(u =>
         {
-            u.CurrentLobby = 1;
             u.SetDate("ConsecutiveDailyBonusLocal", DateTime.Now);
             change?.Invoke(u);
         });
