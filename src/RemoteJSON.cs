@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MiniJSON;
 
 public class RemoteJSON : RemoteAsset
 {
@@ -7,7 +6,7 @@ public class RemoteJSON : RemoteAsset
 
     protected override bool Parse()
     {
-        Data = Json.Deserialize(Util.RemoveBOMFromData(WWW)) as Dictionary<string, object>;
+        Data = Util.LoadDeserializedConfigObjectFromWeb(WWW);
         return Data != null;
     }
 }
