@@ -71,6 +71,7 @@ public static class Program
     {
         PlayerLoop.LevelBuilders["PreLobby"] = () => new GameObject("PreLobby").AddComponent<PreLobbyLogic>();
         PlayerLoop.LevelBuilders["Lobby"] = () => BuildLobby();
+        PlayerLoop.LevelBuilders["LobbyLoader"] = () => Application.LoadLevel("Lobby");
     }
 
     /// <summary>

@@ -81,17 +81,18 @@ public class LobbyStartTests : LobbyTest
     }
 
     [Theory]
-    [InlineData(true, "LobbyLoader")] // a new user goes to the lobby loader
-    [InlineData(false, "Lobby")]      // an open dialog blocks the key
-    public void BackKeyForANewUser(bool closeDialogs, string level)
+    [InlineData(true, 1)]   // a new user goes through the lobby loader back to the lobby
+    [InlineData(false, -1)] // an open dialog blocks the key
+    public void BackKeyForANewUser(bool closeDialogs, int currentLobby)
     {
         StartLobby();
         while (closeDialogs && Dialogs.Current != null)
             Dialogs.Current.Close();
         Input.PressKey(KeyCode.Escape);
         PlayerLoop.Run(0.1f);
-        Assert.Equal(level, Application.loadedLevelName);
-        Assert.Equal(closeDialogs ? 1 : -1, User.CurrentLobby);
+        Assert.Equal("Lobby", Application.loadedLevelName);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<LobbyBehaviour>());
+        Assert.Equal(currentLobby, User.CurrentLobby);
     }
 
     [Fact]
