@@ -72,7 +72,7 @@ public class FacebookLobbyLogic : MonoBehaviour
                                                 try
                                                 {
                                                         // If during our SS session our FB initializes, we want to wait for it before allowing to sync.
-                                                        StartCoroutine(UserManager.Instance.TryFacebookPersistenceSync());
+                                                        UnityRunner.Instance.StartCoroutine(UserManager.Instance.TryFacebookPersistenceSync());
                                                 }
                                                 catch
                                                 {
@@ -412,9 +412,11 @@ public class FacebookLobbyLogic : MonoBehaviour
                 rewardCredits = fbConfig.CreditGrantOnSignup;
         }
         // Recording FBLoginBonus hides the connect button on later lobby loads, keeping this a
-        // one-time reward.
+        // one-time reward: a later login (e.g. from the gift button) grants no credits.
+        bool bonusGranted = localUser.Resources.ContainsKey("FBLoginBonus");
         localUser.Resources["FBLoginBonus"] = new Resource() { Name = "FBLoginBonus", Count = 1 };
-        localUser.Credits += rewardCredits;
+        if (!bonusGranted)
+            localUser.Credits += rewardCredits;
         localUser.IsFBUser = true;
         Talvirio.RocketNetwork.Authenticate();
 
@@ -437,13 +439,13 @@ public class FacebookLobbyLogic : MonoBehaviour
         SlotsAudioManager.Instance.Play(Resources.Load("Audio/CreditsRollUp") as AudioClip);
 
         // Show the coins fly
-        if (CoinEmitter != null)
+        if (CoinEmitter != null && !bonusGranted)
         {
             CoinEmitter.Emit(60, 3.0f, Rect.MinMaxRect(-150, 100, -50, 40));
         }
 
         // Add some general flyup text to show that free credits were gained
-        if (FlyupTextPrefab != null)
+        if (FlyupTextPrefab != null && !bonusGranted)
         {
             FlyupText flyup = Instantiate(FlyupTextPrefab, Vector3.zero, Quaternion.identity) as FlyupText;
             if (flyup != null)

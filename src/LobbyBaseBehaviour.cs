@@ -88,6 +88,7 @@ public abstract class LobbyBaseBehaviour : MonoBehaviour
     void OnDestroy()
     {
         HOTween.Kill();
+        AssetBundleManager.Instance.OnLoadError -= OnAssetBundleLoadError;
     }
     
     protected void PostStart()

@@ -25,6 +25,15 @@ public class FacebookTests : LobbyTest
         Assert.Null(GameObject.Find("FacebookButton"));
         Assert.StartsWith("You've successfully connected!", Assert.IsType<GenericDialog>(Dialogs.Current).Message);
         Assert.Single(Directory.GetFiles(DataPath, "Parse_*.json"));
+
+        // The session expires; logging in again from the gift button grants no second reward.
+        Dialogs.Current.Close();
+        FB.IsLoggedIn = false;
+        Click("GiftButton");
+        Assert.IsType<GenericDialog>(Dialogs.Current).Ok();
+        Assert.IsType<FBLoginPrompt>(Dialogs.Current).Login();
+        PlayerLoop.Run(3.5f);
+        Assert.Equal(12500, User.Credits);
     }
 
     [Fact]
