@@ -245,7 +245,7 @@ public class FacebookLobbyLogic : MonoBehaviour
         else
         {
             // Without a login the user is offered the login prompt straight from this dialog.
-            GenericDialog genericDialog = this.ShowGenericDialog(string.Empty, "You need to be logged into Facebook to send and receive gifts.", this.ShowFacebookLoginDialog);
+            this.ShowGenericDialog(string.Empty, "You need to be logged into Facebook to send and receive gifts.", this.ShowFacebookLoginDialog);
         }
     }
 
@@ -476,7 +476,6 @@ public class FacebookLobbyLogic : MonoBehaviour
 
     private GenericDialog ShowGenericDialog(string title, string message, Action action)
     {
-        GenericDialog genericDialog = this.UI.ShowGenericDialog(title, message, action, false, true);
-        return genericDialog;
+        return this.UI.ShowGenericDialog(title, message, action, false, true);
     }
 }

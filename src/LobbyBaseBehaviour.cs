@@ -648,7 +648,6 @@ public abstract class LobbyBaseBehaviour : MonoBehaviour
 
         LobbyLayoutConfig lobby = UserManager.Instance.User.LastBundleConfig.LobbyLayouts[0]; // assuming there is at least one layout
         List<VIPLoungeConfig> vipLoungeItems = UserManager.Instance.User.LastBundleConfig.VIPLoungeConfigs;
-        int numFeaturedMachines = (lobby.LobbyItems.Count + vipLoungeItems.Count);
         // Have we picked a designated Featured Machine before
         if (featuredMachineDate == null || UserManager.Instance.User.FeaturedMachines.Count == 0)
         {
@@ -665,7 +664,6 @@ public abstract class LobbyBaseBehaviour : MonoBehaviour
         else
         {
 			DateTime last = featuredMachineDate.Value;
-			DateTime now = DateTime.Now;
 
             int days = Util.DaysSinceDate(last);		// Util DateTimeEx
             if (days >= 1)

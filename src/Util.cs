@@ -148,7 +148,7 @@ internal class Util
 
     public static GameObject InstantiateOnParent(GameObject original, Transform parentTransform)
     {
-        GameObject obj = UnityEngine.Object.Instantiate(original) as GameObject;
+        GameObject obj = UnityEngine.Object.Instantiate(original);
         // The local position is read before reparenting and restored afterwards, because setting
         // parent keeps the world position and would otherwise shift the object.
         var position = obj.transform.localPosition;
@@ -203,8 +203,7 @@ internal class Util
 
         int lastDays = (int)(lastDateTime - baseDate).TotalDays;
 
-        int diffDays = currentDays - lastDays;
-        return diffDays;
+        return currentDays - lastDays;
     }
 
     public static DateTime ConvertToLocal(DateTime utc)
@@ -267,8 +266,7 @@ internal class Util
     public static string EscapeUnicodeChars(string unescaped)
     {
         StringBuilder sb = new StringBuilder();
-        char[] unescapedCharArray = unescaped.ToCharArray();
-        foreach (char c in unescapedCharArray)
+        foreach (char c in unescaped)
         {
             int i = Convert.ToInt32(c);
             if (i >= 32 && i <= 126)
@@ -643,8 +641,7 @@ internal class Util
         {
             try
             {
-                Dictionary<string, object> obj = Json.Deserialize(textAsset.text) as Dictionary<string, object>;
-                return obj;
+                return Json.Deserialize(textAsset.text) as Dictionary<string, object>;
             }
             catch (Exception)
             {
@@ -667,8 +664,7 @@ internal class Util
         {
             string dataString = System.IO.File.ReadAllText(Application.persistentDataPath + "/" + configName);
 
-            Dictionary<string, object> obj = Json.Deserialize(dataString) as Dictionary<string, object>;
-            return obj;
+            return Json.Deserialize(dataString) as Dictionary<string, object>;
         }
         catch (Exception)
         {
