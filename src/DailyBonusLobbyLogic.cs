@@ -94,10 +94,10 @@ public class DailyBonusLobbyLogic : MonoBehaviour
 
             // DailyBonusCreditBuff is treated as already included in collected.Count, so it is
             // subtracted to get the base grant shown in the first flyup.
-            double initialGrant = user.DailyBonusCreditBuff;
+            double bonusGrant = user.DailyBonusCreditBuff;
 
             // Add some general flyup text to show that free credits were gained
-                        double grantedAmount = collected.Count - initialGrant;
+                        double grantedAmount = collected.Count - bonusGrant;
                         FlyupText flyup = Instantiate(FlyupTextPrefab, Vector3.zero, Quaternion.identity) as FlyupText;
                         if (flyup != null)
                         {
@@ -110,23 +110,23 @@ public class DailyBonusLobbyLogic : MonoBehaviour
             // 100, rounded to a whole credit.
             VIPTier currentVipTier = vipConfig.Tiers[user.CalculateVIPTier(vipConfig.Tiers)];
 
-            double dailyBonus = Math.Round(grantedAmount * currentVipTier.DailyBonusPercent);
-            user.Credits += dailyBonus;
+            double vipBonus = Math.Round(grantedAmount * currentVipTier.DailyBonusPercent);
+            user.Credits += vipBonus;
             UserManager.Instance.Save(true);
 
             // Grant the VIP bonus if there is one, it's better just to add it to this if statement and keep it simple.
-            initialGrant += dailyBonus;
+            bonusGrant += vipBonus;
 
                         // The second flyup combines the buff and the VIP extra, and is skipped
                         // when both are zero.
-                        if (initialGrant > 0)
+                        if (bonusGrant > 0)
                         {
                                 FlyupText flyup2 = Instantiate(FlyupTextPrefab, Vector3.zero, Quaternion.identity) as FlyupText;
-                                flyup2.Fire("+" + initialGrant + " Bonus", new Vector3(240.09535f, -140, 412));                
+                                flyup2.Fire("+" + bonusGrant + " Bonus", new Vector3(240.09535f, -140, 412));                
                         }
 
             // Grant the win points on collect if the balance was low before collecting
-            if (user.Credits - collected.Count - dailyBonus < user.Level.LowBalanceThreshold0)
+            if (user.Credits - collected.Count - vipBonus < user.Level.LowBalanceThreshold0)
             {
                 // Credits here already include the VIP extra, so the low-balance test takes off
                 // both the collected amount and that extra.

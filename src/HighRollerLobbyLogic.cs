@@ -120,10 +120,10 @@ public class HighRollerLobbyLogic : MonoBehaviour
                 StatsManager.Instance.LogEvent("HighRollerEnterClick", new Dictionary<string, object>() { { "whichLobby", UserManager.Instance.User.CurrentLobby } });
 
                 GameObject prefab = Resources.Load("HighRollerTransition") as GameObject;
-                GameObject gameObject = Instantiate<GameObject>(prefab);
-                gameObject.transform.parent = this.TransitionParent;
+                GameObject transition = Instantiate<GameObject>(prefab);
+                transition.transform.parent = this.TransitionParent;
 
-                CameraTransitionType cameraTransitionType = gameObject.GetComponent<CameraTransitionType>();
+                CameraTransitionType cameraTransitionType = transition.GetComponent<CameraTransitionType>();
                 if (cameraTransitionType != null && cameraTransitionType.TransitionType == "FlyUp" && this.MapContent != null)
                 {
                         Vector3 localPosition = this.MapContent.transform.localPosition;

@@ -737,10 +737,10 @@ public abstract class LobbyBaseBehaviour : MonoBehaviour
     {
         var prevFeaturedCheck = UserManager.Instance.User.FeaturedMachines;
         List<LobbyItem> lobbyItemsNew = lobby.LobbyItems.Where(item => prevFeaturedCheck.Contains(item.Name) == false && item.Name.Contains("ComingSoon") == false).ToList();
-        System.Random ra = new System.Random();
+        System.Random random = new System.Random();
         if (lobbyItemsNew.Count != 0)
         {
-            return lobbyItemsNew[ra.Next(lobbyItemsNew.Count)];
+            return lobbyItemsNew[random.Next(lobbyItemsNew.Count)];
         }
         else
         {

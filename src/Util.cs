@@ -733,14 +733,14 @@ internal class Util
         }
     }
 
-    private static Engine.CardSize GetMachineCardSizeForBundle(string machineName, Engine.BundleConfig bundle)
+    private static Engine.CardSize GetMachineCardSizeForBundle(string machineName, Engine.BundleConfig bundleConfig)
     {
-        if (bundle == null || string.IsNullOrEmpty(machineName))
+        if (bundleConfig == null || string.IsNullOrEmpty(machineName))
         {
             return Engine.CardSize.Regular;
         }
 
-        var layoutEnumerator = bundle.LobbyLayouts.GetEnumerator();
+        var layoutEnumerator = bundleConfig.LobbyLayouts.GetEnumerator();
         while (layoutEnumerator.MoveNext())
         {
             var layoutConfig = layoutEnumerator.Current;
