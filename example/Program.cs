@@ -83,10 +83,10 @@ public static class Program
         root.SetActive(false);
 
         Add<UILogic>("UILogic", root);
-        var config = Add<ConfigTracker>("ConfigTracker", root);
-        var bundles = Add<BundleTracker>("BundleTracker", root);
-        config.Text = Add<tk2dTextMesh>("ConfigTrackerText", root);
-        bundles.Text = Add<tk2dTextMesh>("BundleTrackerText", root);
+        var configTracker = Add<ConfigTracker>("ConfigTracker", root);
+        var bundleTracker = Add<BundleTracker>("BundleTracker", root);
+        configTracker.Text = Add<tk2dTextMesh>("ConfigTrackerText", root);
+        bundleTracker.Text = Add<tk2dTextMesh>("BundleTrackerText", root);
 
         var emitter = Add<DooberEmitter>("CreditEmitter", root);
         var flyup = Add<FlyupText>("FlyupText", root);

@@ -224,7 +224,7 @@ public abstract class LobbyBaseBehaviour : MonoBehaviour
         
     }
 
-    public virtual void ShowPromoImage(CrossPromotion promo, tk2dSpriteCollectionData texture)
+    public virtual void ShowPromoImage(CrossPromotion promo, tk2dSpriteCollectionData spriteData)
     {
     }
 

@@ -38,9 +38,9 @@ public class LobbyBehaviour : LobbyBaseBehaviour
         CreditEmitter.Emit(60, 3.0f, Rect.MinMaxRect(-50, 100, 50, 40));
     }
 
-    public override void ShowPromoImage(CrossPromotion promo, tk2dSpriteCollectionData texture)
+    public override void ShowPromoImage(CrossPromotion promo, tk2dSpriteCollectionData spriteData)
     {
-        PromoSprite.SetSprite(texture.spriteNames[0]);
+        PromoSprite.SetSprite(spriteData.spriteNames[0]);
         PromoSprite.gameObject.SetActive(true);
     }
 }
